@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using ZaldeTra.Localization;
+using SunCubeStudio.Localization;
 
 public class ControllerGUIGame : ControllerGUIBase, IController
 {

@@ -13,7 +13,12 @@ using UnityEngine.Analytics;
         Menu,
         Game,
         Results,
-        TimeOut
+        TimeOut,
+        LoadingScreen,
+        GamePlayMain,
+        GamePlayDaylyChallenge,
+        GamePause,
+        GameSettings
     }
 
     /// <summary>

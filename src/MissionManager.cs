@@ -60,8 +60,6 @@ public class MissionManager : MonoBehaviour, IController
 	public void Initialize ()
 	{
 		Subscribe ();
-		currentCountdown = startCountdown;
-		countDownComplete = 0;
 	}
 
 	void Start ()
@@ -132,6 +130,9 @@ public class MissionManager : MonoBehaviour, IController
 	void SetSubmission ()
 	{
 		progressOnSubmission = 0;
+		// Each submission counts down from the start.
+		currentCountdown = startCountdown;
+		countDownComplete = 0;
 		// Order matters: scene objects are set before the spawns, and the countdown starts before
 		// the cars are frozen so StopRigidbody sees countdown as true.
 		SubMissionObjectsAtStart ();

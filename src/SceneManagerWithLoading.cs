@@ -81,5 +81,6 @@ public class SceneManagerWithLoading : MonoBehaviour
 		}
 
 		Messenger<float>.Broadcast ("LOADING_PROGRESS", 1.0f,MessengerMode.DONT_REQUIRE_LISTENER);
+		Messenger.Broadcast ("LOADING_COMPLETED", MessengerMode.DONT_REQUIRE_LISTENER);
 	}
 }

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CarsInitial : ScriptableObject
+{
+	public CarInitialSettings[] carsInitialSettings;
+	public int upgradesCount;
+	public CharacteristicBoundsInitial[] bounds;
+}

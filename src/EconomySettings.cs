@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class EconomySettings : ScriptableObject
+{
+	public EconomicValue[] economySettings;
+}

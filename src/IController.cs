@@ -1,0 +1,4 @@
+public interface IController
+{
+	void Initialize();
+}

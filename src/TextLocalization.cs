@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TextLocalization : ScriptableObject
+{
+	public TextList[] missionText;
+}
