@@ -123,7 +123,7 @@ public class DataManager : MonoBehaviour, IManager {
 
     /// <summary>
     /// This only changes memory; it is persisted only when SavePlayerSettings runs later, for
-    /// example from SetRateOffered or SetFirstRun.
+    /// example from SetRateOffered, SetFirstRun or on pause and quit.
     /// </summary>
     public void SetSteeringType (string newValue) {
         steeringType = newValue;
@@ -338,6 +338,7 @@ public class DataManager : MonoBehaviour, IManager {
         carLastChosen = Managers.Instance.Player.car;
 
         AutoSave();
+        SavePlayerSettings();
     }
 
 }

@@ -3,16 +3,18 @@ using SunCubeStudio.Localization;
 
 
     /// <summary>
-    /// Initialize does nothing; switching language is done only through Change.
+    /// Initialize applies the saved language; Change switches it and keeps the choice.
     /// </summary>
     public class LanguageManager : MonoBehaviour, IManager
     {
         public void Initialize()
         {
+            LocalizationService.Instance.Localization = Managers.Instance.Data.language;
         }
 
         public void Change(string language)
         {
             LocalizationService.Instance.Localization = language;
+            Managers.Instance.Data.SetLanguage(language);
         }
     }
