@@ -21,9 +21,7 @@ namespace AppodealAds.Unity.Api
 	{
 		public const int INTERSTITIAL = 1;
 		public const int SKIPPABLE_VIDEO = 2;
-		public const int BANNER = 4;
 		public const int REWARDED_VIDEO = 8;
-		public const int NON_SKIPPABLE_VIDEO = 16;
 
 		// The reward a finished rewarded video reports.
 		const int REWARD_AMOUNT = 1;
@@ -31,8 +29,7 @@ namespace AppodealAds.Unity.Api
 
 		static readonly (int type, string name)[] types =
 		{
-			(INTERSTITIAL, "INTERSTITIAL"), (SKIPPABLE_VIDEO, "SKIPPABLE_VIDEO"), (BANNER, "BANNER"),
-			(REWARDED_VIDEO, "REWARDED_VIDEO"), (NON_SKIPPABLE_VIDEO, "NON_SKIPPABLE_VIDEO")
+			(INTERSTITIAL, "INTERSTITIAL"), (SKIPPABLE_VIDEO, "SKIPPABLE_VIDEO"), (REWARDED_VIDEO, "REWARDED_VIDEO")
 		};
 
 		static int loaded;

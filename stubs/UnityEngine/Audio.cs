@@ -78,12 +78,6 @@ namespace UnityEngine
 			pausedTotal += Time.unscaledTime - pausedAt;
 			EngineHost.Print("Sound resumed: " + Describe());
 		}
-
-		public void Stop()
-		{
-			playing = false;
-			paused = false;
-		}
 	}
 }
 

@@ -249,7 +249,6 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float time { get; internal set; }
 		public static float unscaledTime { get; internal set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static int frameCount { get; internal set; }
 
 		internal static void Reset()
@@ -329,7 +328,6 @@ namespace UnityEngine
 	{
 		internal string sceneName;
 		public float progress { get; private set; }
-		public bool isDone { get; private set; }
 		public bool allowSceneActivation = true;
 
 		internal AsyncOperation(string sceneName)
@@ -346,7 +344,6 @@ namespace UnityEngine
 		internal void Complete()
 		{
 			progress = 1f;
-			isDone = true;
 		}
 	}
 

@@ -405,13 +405,6 @@ namespace UnityEngine
 			if (coroutine != null)
 				coroutine.done = true;
 		}
-
-		public void StopAllCoroutines()
-		{
-			foreach (var coroutine in EngineHost.coroutines)
-				if (coroutine.owner == this)
-					coroutine.done = true;
-		}
 	}
 
 	public class ScriptableObject : Object
@@ -446,11 +439,6 @@ namespace UnityEngine
 		public Transform root
 		{
 			get { return parent == null ? this : parent.root; }
-		}
-
-		public int childCount
-		{
-			get { return children.Count; }
 		}
 
 		public void SetParent(Transform newParent)

@@ -16,11 +16,6 @@ namespace UnityEngine
 			EngineHost.Print("Log: " + message);
 		}
 
-		public static void LogWarning(object message)
-		{
-			EngineHost.Print("Warning: " + message);
-		}
-
 		public static void LogError(object message)
 		{
 			EngineHost.Print("Error: " + message);

@@ -9,8 +9,6 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		public float radius = 0.5f;
-		public Vector3 center;
 	}
 
 	public class BoxCollider : Collider
@@ -19,35 +17,14 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		Vector3 linear;
-		Vector3 angular;
-		bool sleeping;
-		public bool isKinematic;
+		public Vector3 velocity;
+		public Vector3 angularVelocity;
 
-		// Setting a non-zero velocity wakes the body, as in Unity.
-		public Vector3 velocity
-		{
-			get { return linear; }
-			set { linear = value; sleeping &= Vector3.SqrMagnitude(value) == 0f; }
-		}
-
-		public Vector3 angularVelocity
-		{
-			get { return angular; }
-			set { angular = value; sleeping &= Vector3.SqrMagnitude(value) == 0f; }
-		}
-
-		// Stops the body until a non-zero velocity wakes it.
+		// Nothing moves here: a sleeping body is a still one.
 		public void Sleep()
 		{
-			linear = Vector3.zero;
-			angular = Vector3.zero;
-			sleeping = true;
-		}
-
-		public bool IsSleeping()
-		{
-			return sleeping;
+			velocity = Vector3.zero;
+			angularVelocity = Vector3.zero;
 		}
 	}
 }
