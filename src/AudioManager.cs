@@ -226,8 +226,8 @@ public class AudioManager : MonoBehaviour, IManager
 	}
 
 	/// <summary>
-	/// Resumes a paused countdown rather than starting it again, and creates the source only the
-	/// first time.
+	/// Resumes a paused countdown where it stopped, plays a finished one again from the start, and
+	/// creates the source only the first time.
 	/// </summary>
 	public void PlayCountdown ()
 	{
@@ -241,7 +241,10 @@ public class AudioManager : MonoBehaviour, IManager
 
 		if (src.isPlaying) return;
 
-		src.UnPause ();
+		if (src.time > 0f)
+			src.UnPause ();
+		else
+			src.Play ();
 	}
 
 	public void PauseCountdown ()

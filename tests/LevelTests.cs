@@ -101,6 +101,7 @@ public class LevelTests : GameTest
 		Assert.False(Printed("Shown: Win Main"));
 		EngineHost.Run(6f);
 		Assert.Equal(new[] { 3, 2, 1, 0, -1 }, counts);
+		Assert.Equal(2, EngineHost.Lines.Count(l => l == "Sound played: Countdown (Countdown)"));
 		Assert.True(Car(Controllers.Instance.Player.player).canControl);
 		GameHost.Trigger("Finish", "OnTriggerEnter");
 

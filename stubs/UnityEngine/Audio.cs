@@ -46,6 +46,17 @@ namespace UnityEngine
 			}
 		}
 
+		// Playback position in seconds: kept while paused, back at 0 once stopped.
+		public float time
+		{
+			get
+			{
+				if (paused)
+					return pausedAt - startedAt - pausedTotal;
+				return isPlaying ? Time.unscaledTime - startedAt - pausedTotal : 0f;
+			}
+		}
+
 		string Describe()
 		{
 			return (clip != null ? clip.name : "none") + " (" + gameObject.name + ")";
