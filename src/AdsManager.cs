@@ -33,6 +33,8 @@ public class AdsManager : MonoBehaviour, IRewardedVideoAdListener , IManager
     		waitingTime += Time.unscaledDeltaTime;
     		yield return null;
     	}
+    	// Another request may have shown an ad during the wait.
+    	if (restricted) yield break;
     	
     	if (!Debug.isDebugBuild)
     	{

@@ -58,8 +58,9 @@ public class ManagerEconomy : MonoBehaviour , IManager
 		EconomyAction action = GetAction(targetId);
 		if (action == null) return;
 
-		// The price comes from the current level, so level must stay within sums; at the top level
-		// of an upgrade it equals sums.Length and this index fails.
+		// The price comes from the current level; an upgrade at its top level (sums.Length) has no
+		// price left and is not bought again.
+		if (action.level >= action.sums.Length) return;
 		int sum = action.sums[action.level];
 
 		// Give adds the sum and any other mode subtracts it, so AddMoney refuses only a purchase
@@ -138,6 +139,8 @@ public class ManagerEconomy : MonoBehaviour , IManager
 		if (targetEconomicValue == null || targetEconomicValue.mode == EconomyMode.Nothing) return 0;
 
 		int level = targetEconomicValue.level;
+		// A fully upgraded part has no price left.
+		if (level >= targetEconomicValue.sums.Length) return 0;
 		int sum = targetEconomicValue.sums[level];
 		return sum;
 	}

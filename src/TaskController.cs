@@ -87,7 +87,7 @@ public class TaskController : MonoBehaviour {
 			return;
 		}
 		Activate (true);
-		checkpoints = null;
+		checkpoints = FindObjectsOfType<Checkpoint> ();
 		finishPosition = currentMission.positionFinish;
 		nextCheckpointIndex = 0;
 		if (checkpoints != null && checkpoints.Length > 0) {

@@ -99,6 +99,14 @@ public class EconomyTests : GameTest
 		Assert.Equal(0, M.Economy.money);
 		Assert.False(M.Player.GetCarSettings("Viper").available);
 		Assert.Equal(0, M.Economy.GetAction("Car Viper").level);
+
+		for (int i = 0; i < 13; i++)
+			M.Economy.OnEconomyActionHappened("Earn from Rewarded Video");
+		M.Economy.OnEconomyActionHappened("Upgrade Speed Bullet");
+		M.Economy.OnEconomyActionHappened("Upgrade Speed Bullet");
+		Assert.Equal((250, 2), (M.Economy.money, refused));
+		Assert.Equal(5, M.Economy.GetAction("Upgrade Speed Bullet").level);
+		Assert.Equal(0, M.Economy.GetActionSum("Upgrade Speed Bullet"));
 	}
 
 	[Fact]

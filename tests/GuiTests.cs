@@ -64,7 +64,13 @@ public class GuiTests : GameTest
 		var target = GameObject.Find("Target").transform;
 		var arrow = GameObject.Find("Arrow");
 		Assert.Equal(Vector3.zero, target.position);
+		var checkpoint = new GameObject("Checkpoint");
+		checkpoint.AddComponent<Checkpoint>();
+		checkpoint.transform.position = new Vector3(0f, 0f, 100f);
 		EngineHost.Run(4f);
+		Assert.Equal(new Vector3(0f, 0f, 100f), target.position);
+		Messenger<int>.Broadcast("CHECKPOINT_ENTERED", 0);
+		checkpoint.SetActive(false);
 		Assert.Equal(new Vector3(0f, 0f, 200f), target.position);
 		Assert.Equal(60f, arrow.transform.eulerAngles.x, 1);
 
