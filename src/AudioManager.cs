@@ -345,12 +345,12 @@ public class AudioManager : MonoBehaviour, IManager
     private AudioSource CreateSource(AudioClip audioClip, string gameobjectName, float spatialBlend, bool enableLoop, float volume, string mixerGroup)
 	{
 
-		GameObject country = new GameObject (gameobjectName);
-		country.transform.SetParent (audioParent.transform);
-		country.transform.position = Vector3.zero;
-		country.transform.rotation = Quaternion.identity;
+		GameObject sourceObject = new GameObject (gameobjectName);
+		sourceObject.transform.SetParent (audioParent.transform);
+		sourceObject.transform.position = Vector3.zero;
+		sourceObject.transform.rotation = Quaternion.identity;
 
-		AudioSource newPlayingSrc = country.AddComponent<AudioSource> ();
+		AudioSource newPlayingSrc = sourceObject.AddComponent<AudioSource> ();
         // Keeps sounds playing while the AudioListener is paused.
         newPlayingSrc.ignoreListenerPause = true;
         newPlayingSrc.playOnAwake = false;

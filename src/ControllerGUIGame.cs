@@ -106,19 +106,19 @@ public class ControllerGUIGame : ControllerGUIBase, IController
 
 	public void ShowWinPanel(int reward)
 	{
-        UIElement armWin;
+        UIElement overlayWin;
         UIElement btn = GetUIElement(UIType.Button, "Next Level");
         // Only the daily challenge mode gets its own win overlay. Every other play mode writes the
         // reward to the main label and opens the main win overlay.
         switch (Managers.Instance.Game.playMode)
         {
             case "PLAY_DAILY_CHALLENGE":
-                armWin = GetOverlay("Win Daily Challenge");
+                overlayWin = GetOverlay("Win Daily Challenge");
                 GetUIElement(UIType.Label, "Reward Daily Challenge").GetComponent<Text>().text = reward.ToString();
                 break;
             default:
                 GetUIElement(UIType.Label, "Reward Main").GetComponent<Text>().text = reward.ToString();
-                armWin = GetOverlay("Win Main");
+                overlayWin = GetOverlay("Win Main");
                 break;
         }
 
@@ -129,13 +129,13 @@ public class ControllerGUIGame : ControllerGUIBase, IController
         else
             btn.gameObject.SetActive(true);
 
-        armWin.gameObject.SetActive(true);
+        overlayWin.gameObject.SetActive(true);
     }
 
 	public void ShowLosePanel()
 	{
-		UIElement armLose = GetOverlay("Lose");
-		armLose.gameObject.SetActive(true);
+		UIElement overlayLose = GetOverlay("Lose");
+		overlayLose.gameObject.SetActive(true);
 	}
 
 	private UIElement GetOverlay(string elementName)
