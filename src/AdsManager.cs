@@ -53,7 +53,7 @@ public class AdsManager : MonoBehaviour, IRewardedVideoAdListener , IManager
     	while (true)
     	{
     		// The gap is measured by the wall clock, so changing the device clock changes it.
-    		if (restricted && DateTime.Now - lastShown > TimeSpan.FromSeconds ((double)adRestrict)) restricted = false;
+    		if (restricted && DateTime.Now - lastShown > TimeSpan.FromSeconds (adRestrict)) restricted = false;
         	yield return wfs;
     	}
     }

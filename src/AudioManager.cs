@@ -75,8 +75,8 @@ public class AudioManager : MonoBehaviour, IManager
     /// </summary>
     void Start ()
     {
-        SetVolumePlayerMusic((float)VolumePlayerMusic);
-        SetVolumePlayerSound((float)VolumePlayerSound);
+        SetVolumePlayerMusic(VolumePlayerMusic);
+        SetVolumePlayerSound(VolumePlayerSound);
         SetVolumeGameMusic(volumeGameMusic);
         SetVolumeGameSound(volumeGameSound);
         SetVolumeGameMusicBG(volumeGameMusicBG);
@@ -366,7 +366,7 @@ public class AudioManager : MonoBehaviour, IManager
 	{
 		CheckParentAudio ();
 
-		AudioSource buttonClick = CreateSource (buttonSound, AudioSourceName.BUTTON_CLICK, 0f, false, 1f, Group.BACKGROUND_SOUND);
+		CreateSource (buttonSound, AudioSourceName.BUTTON_CLICK, 0f, false, 1f, Group.BACKGROUND_SOUND);
 
 		CreateSource (null, AudioSourceName.BACKGROUND_MUSIC, 0f, false, 1f, Group.BACKGROUND_MUSIC);
 	}

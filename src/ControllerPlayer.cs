@@ -27,7 +27,7 @@ public class ControllerPlayer : MonoBehaviour, IController
 		}
 
 		string model = Managers.Instance.Player.car;
-		player = Instantiate(carPrefabs.Find(x => x.name == model), start.position, start.rotation) as GameObject;
+		player = Instantiate(carPrefabs.Find(x => x.name == model), start.position, start.rotation);
 		player.tag = "Player";
 		player.name = model;
 

@@ -158,9 +158,8 @@ public class DataManager : MonoBehaviour, IManager {
     /// </summary>
     void LoadPlayerSavings () {
         try {
-            Dictionary<string, System.Object> inputValues = new Dictionary<string, object> ();
             string path = Path.Combine (Application.persistentDataPath, fileNameForSavings);
-            inputValues = DataSerializer.ReadBinaryFile<Dictionary<string, System.Object>> (path);
+            Dictionary<string, System.Object> inputValues = DataSerializer.ReadBinaryFile<Dictionary<string, System.Object>> (path);
             moneyCurrent = (int)inputValues["Cash Current"];
             levelMax = (int)inputValues["Level Maximum"];
             carSavings = (List<CarSave>)inputValues["Cars Parameters"];

@@ -120,8 +120,7 @@ using UnityEngine.Analytics;
 
         void GenerateDailyChallenge()
         {
-            var modelEnum = Managers.Instance.Data.carsSettingsInitial.carsInitialSettings.Select(carSettings => carSettings.model);
-            var modelArr = modelEnum.ToArray();
+            var modelArr = Managers.Instance.Data.carsSettingsInitial.carsInitialSettings.Select(carSettings => carSettings.model).ToArray();
 
             // Each field is copied into new CharacteristicsValues, so the challenge does not share
             // range objects with the serialized template.

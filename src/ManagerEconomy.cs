@@ -141,8 +141,7 @@ public class ManagerEconomy : MonoBehaviour , IManager
 		int level = targetEconomicValue.level;
 		// A fully upgraded part has no price left.
 		if (level >= targetEconomicValue.sums.Length) return 0;
-		int sum = targetEconomicValue.sums[level];
-		return sum;
+		return targetEconomicValue.sums[level];
 	}
 
 	private void SetCashReturn (int newValue)
@@ -161,8 +160,7 @@ public class ManagerEconomy : MonoBehaviour , IManager
 	public TimeSpan restTimeToEconomicValue(string actionId)
 	{
 		EconomyAction action = GetAction (actionId);
-		TimeSpan result = RestTimeToAction (action.loadingPeriodInMinutes, action.lastHappened); 
-		return result; 
+		return RestTimeToAction (action.loadingPeriodInMinutes, action.lastHappened); 
 	}
 
 	/// <summary>

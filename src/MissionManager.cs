@@ -264,7 +264,7 @@ public class MissionManager : MonoBehaviour, IController
 	            break;
     }
 
-		botCurrent = Instantiate (botInstance, botStart.position, botStart.rotation) as GameObject;
+		botCurrent = Instantiate (botInstance, botStart.position, botStart.rotation);
 		RCC_CarControllerV3 botController = botCurrent.GetComponent<RCC_CarControllerV3> ();
 
 		// Only the min of each range is used; the bot's values are fixed, not scaled by upgrades
